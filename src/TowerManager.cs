@@ -474,7 +474,7 @@ public class TowerManager : MonoBehaviour {
 	
 	void OnGUI () {
 		
-		if( gm.state==GameManager.GameState.Playing && gm.enemyHealth>0 ){
+		if( gm.state==(int) GameManager.gameState.stateActive && gm.enemyHealth>0 ){
 			GUI.Box(new Rect(10,10,125,25), "Boss Health: "+gm.enemyHealth);		
 		}
 		
@@ -546,7 +546,7 @@ public class TowerManager : MonoBehaviour {
 		
 		float rotation = spinspeed;
 		
-		if(gm.state == GameManager.GameState.Playing && activephase < 3){
+		if(gm.state == (int) GameManager.gameState.stateActive && activephase < 3){
 			
 			if(activephase == 0){
 				activephase = 1;
@@ -627,7 +627,7 @@ public class TowerManager : MonoBehaviour {
 		}
 		
 		// Phase1 is started on the first Playing frame, and isActive keeps it from restarting.
-		if(!isActive && gm.state == GameManager.GameState.Playing){
+		if(!isActive && gm.state == (int) GameManager.gameState.stateActive){
 			StartCoroutine(Phase1());
 			activephase = 1;
 			subphase = 0;
