@@ -31,12 +31,12 @@ public static class Editor {
 		Engine.Prefabs["Music"] = () => Make("Music", null, Vector3.zero).AddComponent<AudioSource>().gameObject;
 		foreach (string sound in new string[] { "WarningSound", "TowerShotSound", "LaserSound" })
 			Engine.Prefabs[sound] = () => {
-				GameObject source = Make("Sound", null, Vector3.zero);
+				GameObject source = Make(sound, null, Vector3.zero);
 				source.AddComponent<AudioSource>();
 				return source.AddComponent<TemporaryObject>().gameObject;
 			};
 		foreach (string detonator in new string[] { "Detonator-Insanity", "Detonator-Simple", "Detonator-MushroomCloud" })
-			Engine.Prefabs[detonator] = () => Make("Detonator", null, Vector3.zero).AddComponent<TemporaryObject>().gameObject;
+			Engine.Prefabs[detonator] = () => Make(detonator, null, Vector3.zero).AddComponent<TemporaryObject>().gameObject;
 	}
 
 	static void MenuScene() {
