@@ -40,15 +40,22 @@ namespace UnityEngine {
 
 		// Starts the program afresh on a scene: every object goes, the input is let go.
 		public static void Start(int scene) {
-			doomed.AddRange(objects);
 			kept.Clear();
-			Sweep();
 			Axes.Clear();
 			Buttons.Clear();
 			Mouse = Vector3.zero;
 			Click = null;
 			level = -1;
 			Time.timeScale = 1;
+			Load(scene);
+		}
+
+		// Every object not marked DontDestroyOnLoad goes, then the scene's builder runs.
+		static void Load(int scene) {
+			foreach (GameObject o in objects)
+				if (o.transform.parent == null && !kept.Contains(o))
+					doomed.Add(o);
+			Sweep();
 			Scenes[scene]();
 		}
 
@@ -73,12 +80,9 @@ namespace UnityEngine {
 			Triggers();
 			foreach (MonoBehaviour s in Running())
 				Call(s, "Update");
-			foreach (Routine r in routines.ToArray()) {
-				if (!r.owner)
+			foreach (Routine r in routines.ToArray())
+				if (frame > r.frame && Time.time >= r.until && !Advance(r))
 					routines.Remove(r);
-				else if (frame > r.frame && Time.time >= r.until && !Advance(r))
-					routines.Remove(r);
-			}
 			Drawn.Clear();
 			foreach (MonoBehaviour s in Running())
 				Call(s, "OnGUI");
@@ -87,11 +91,7 @@ namespace UnityEngine {
 			if (level >= 0) {
 				int scene = level;
 				level = -1;
-				foreach (GameObject o in objects)
-					if (o.transform.parent == null && !kept.Contains(o))
-						doomed.Add(o);
-				Sweep();
-				Scenes[scene]();
+				Load(scene);
 			}
 			Textures.Clear();
 			foreach (GameObject o in objects)
