@@ -69,9 +69,9 @@ public class GameManager : MonoBehaviour {
 	
 	void OnGUI() {
 		if (enemyHealth <= 0) {
-			// OnGUI can run several times per frame, so this timer may advance faster than real
-			// time.
-			timeSinceEnd += Time.deltaTime;
+			// OnGUI runs for several events per frame, so the timer advances on Repaint alone.
+			if (Event.current.type == EventType.Repaint)
+				timeSinceEnd += Time.deltaTime;
 			
 			if (timeSinceEnd > 18) {
 				if (playerscript.timesHit > 0) {

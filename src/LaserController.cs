@@ -58,7 +58,7 @@ public class LaserController : MonoBehaviour {
 	}
 	
 	public void SelfDestruct() {
-		Destroy(this);
+		Destroy(gameObject);
 	}
 	
 	void OnTriggerStay(Collider other) {

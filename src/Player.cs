@@ -96,7 +96,7 @@ public class Player : MonoBehaviour {
 				if (!target && gm.enemyHealth > 0)
 					target = GameObject.Find("TowerTop");
 				
-				if (target || gm.enemyHealth > 0){
+				if (target && gm.enemyHealth > 0){
 					// Uses y = 65, the ship's flying height, so the rotation stays level.
 					Vector3 pos = new Vector3(target.transform.position.x,65,target.transform.position.z);
 

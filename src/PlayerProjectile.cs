@@ -27,7 +27,8 @@ public class PlayerProjectile : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		if (other.tag == "Enemy") {
+		// A stopped shot has hit already and deals no more damage.
+		if (other.tag == "Enemy" && moving) {
 			// Stops on an enemy hit but stays until Autodestruct removes it.
 			moving = false;
 			GameManager gm = GameManager.GetInstance();

@@ -233,6 +233,14 @@ namespace UnityEngine {
 		}
 	}
 
+	// The GUI event that OnGUI handles: the stand-in calls OnGUI once a frame, as a Repaint that also takes the click.
+	public class Event {
+		public static readonly Event current = new Event();
+		public EventType type { get { return EventType.Repaint; } }
+	}
+
+	public enum EventType { Repaint }
+
 	public static class GUILayout {
 		public static void Label(string text) { Engine.Drawn.Add("[Label] " + text); }
 		public static bool Button(string text) { return GUI.Button(new Rect(), text); }
