@@ -42,9 +42,9 @@ public class GameManager : MonoBehaviour {
 		// Skipping the intro starts the music here, because otherwise showBossName starts it
 		// during the intro.
 		if(!DifficultyManager.GetInstance().skipIntro)
-			state = 0;
+			state = (int) gameState.stateIntro;
 		else {
-			state = 1;
+			state = (int) gameState.stateActive;
 			startMusic();	
 		}
 		
@@ -57,7 +57,7 @@ public class GameManager : MonoBehaviour {
 		
 		introTime = 0;
 		
-		if (state == 0) {
+		if (state == (int) gameState.stateIntro) {
 			// Intro start, far back on z. The intro tween carries the ship to z = -50.
 			player.transform.position = new Vector3(54,65,-900);
 			introStage = 0;
@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 			
-		} else if (state == 1) {
+		} else if (state == (int) gameState.stateActive) {
 			switch(DifficultyManager.GetInstance().gameDifficulty){
 			case 0:
 				GUI.Box(new Rect(Screen.width - 135, 10, 125, (25)), "Easy Difficulty");

@@ -46,7 +46,7 @@ public class Player : MonoBehaviour {
 	
 	void OnGUI () {
 		
-		if (gm.state == 1 && timesHit > 0) {
+		if (gm.state == (int) GameManager.gameState.stateActive && timesHit > 0) {
 			GUI.Box(new Rect(10,40,125,(25)), "Times Hit: " + timesHit);
 		}
 		
