@@ -43,21 +43,21 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	public void FollowPlayerTargetMidpoint() {
-		Vector3 playerPosition;
+		Vector3 midpoint;
 		
 		// With no target, it centres on the target's last recorded position, so the camera does
 		// not jump when the target is gone.
 		if (target)
-			playerPosition = (target.transform.position + player.transform.position) * 0.5f;
+			midpoint = (target.transform.position + player.transform.position) * 0.5f;
 		else
-			playerPosition = (lastPosition + player.transform.position) * 0.5f;
+			midpoint = (lastPosition + player.transform.position) * 0.5f;
 		
-		playerPosition.y = height;
+		midpoint.y = height;
 		
-		transform.position = playerPosition;
+		transform.position = midpoint;
 		// Looks straight down at the ground point under the camera, at y = 0.
-		playerPosition.y = 0;
-		transform.LookAt(playerPosition);
+		midpoint.y = 0;
+		transform.LookAt(midpoint);
 		
 		if (target) {
 			lastPosition = new Vector3(target.transform.position.x,target.transform.position.y,target.transform.position.z);

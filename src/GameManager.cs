@@ -178,16 +178,16 @@ public class GameManager : MonoBehaviour {
 			
 			if (introStage == 3) {
 				
-				Vector3 playerPosition;
+				Vector3 midpoint;
 
 				// Halfway between the tower and the ship's x at z = -50, at height 200, which is
 				// the same height used in active play.
-				playerPosition = (target.transform.position + new Vector3(player.transform.position.x, 200, -50)) * 0.5f;
+				midpoint = (target.transform.position + new Vector3(player.transform.position.x, 200, -50)) * 0.5f;
 
-				playerPosition.y = 200;
+				midpoint.y = 200;
 
 				iTween.RotateTo(camera1.gameObject, iTween.Hash("x", 90, "easetype", "easeOutQuint", "time", 4));
-				iTween.MoveTo(camera1.gameObject, iTween.Hash("position", playerPosition, "easetype", "easeOutQuint", "time", 4, "name", "cammove"));
+				iTween.MoveTo(camera1.gameObject, iTween.Hash("position", midpoint, "easetype", "easeOutQuint", "time", 4, "name", "cammove"));
 
 				
 			}

@@ -10,7 +10,7 @@ public class Player : MonoBehaviour {
 	
 	private GameObject[] guns= new GameObject[3];
 	
-	private float lastShotTime;
+	private float shotCooldown;
 	private int lastGunFired;
 	public int timesHit;
 	private float lastHit;
@@ -107,11 +107,11 @@ public class Player : MonoBehaviour {
 			}
 
 			// Counts down to 0 and never exceeds fireDelay.
-			lastShotTime = Mathf.Clamp(lastShotTime-Time.deltaTime,0,fireDelay);
+			shotCooldown = Mathf.Clamp(shotCooldown-Time.deltaTime,0,fireDelay);
 			
 			// Shoot!
-			if (Input.GetButton("Fire1") && lastShotTime <= 0) {
-				lastShotTime = fireDelay;
+			if (Input.GetButton("Fire1") && shotCooldown <= 0) {
+				shotCooldown = fireDelay;
 				// Guns fire in turn 0, 1, 2, and every shot uses gun 0's rotation.
 				bm.CreateBullet("PlayerShot", guns[lastGunFired].transform.position,guns[0].transform.rotation,150f,3);
 				

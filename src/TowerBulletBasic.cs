@@ -29,9 +29,9 @@ public class TowerBulletBasic : MonoBehaviour {
 	/// Bullets are cleared outward from the ship.
 	/// </summary>
 	public IEnumerator DieAfterDistance(GameObject player) {
-		float dist = Vector3.Distance(player.transform.position, gameObject.transform.position)/250;
+		float delay = Vector3.Distance(player.transform.position, gameObject.transform.position)/250;
 
-		yield return new WaitForSeconds(dist);
+		yield return new WaitForSeconds(delay);
 
 		// The bullet may have been destroyed while this was waiting.
 		if (this)

@@ -336,11 +336,11 @@ public class TowerManager : MonoBehaviour {
 
 		// The position is captured before Destroy, because the replacement towers spawn where the
 		// old one stood.
-		Vector3 oldtransform = oldtower.transform.position;
+		Vector3 oldposition = oldtower.transform.position;
 		Destroy(oldtower);
 	
-		newtower = (GameObject)Instantiate(Resources.Load("badtower_flybit"), oldtransform, Quaternion.identity);
-		GameObject deadtower = (GameObject)Instantiate(Resources.Load("badtower_dead"), oldtransform, Quaternion.identity);
+		newtower = (GameObject)Instantiate(Resources.Load("badtower_flybit"), oldposition, Quaternion.identity);
+		GameObject deadtower = (GameObject)Instantiate(Resources.Load("badtower_dead"), oldposition, Quaternion.identity);
 		
 		CameraController camera = Camera.mainCamera.gameObject.GetComponent<CameraController>();
 		camera.ChangeTargetObject(newtower);
