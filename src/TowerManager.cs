@@ -626,7 +626,7 @@ public class TowerManager : MonoBehaviour {
 			activephase = 4;
 		}
 		
-		// Phase1 is started on the first Playing frame, and isActive keeps it from restarting.
+		// Phase1 is started on the first active frame, and isActive keeps it from restarting.
 		if(!isActive && gm.state == (int) GameManager.gameState.stateActive){
 			StartCoroutine(Phase1());
 			activephase = 1;

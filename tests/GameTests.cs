@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Each job through the example's scenes, as the program joins them, with the player's input.
+// Menu, intro, fight, HUD and end screen, through the example's scenes as the program joins them.
 public class GameTests {
 
 	static void Open(int scene) {
